@@ -17,16 +17,15 @@ public class LightningGenerator : MonoBehaviour
             // Clearing the flag first limits each request to one batch, and setting it to true
             // again spawns another batch.
             Spawn = false;
+            if (EndPoint != null)
+            {
+                // Without an EndPoint assigned here, each bolt makes its own end object at the
+                // world origin when it is enabled.
+                LightningPrefab.EndPoint = EndPoint.transform;
+            }
             for (int i = 0; i < NumToSpawn; i++)
             {
                 GameObject go = Instantiate(LightningPrefab.gameObject, transform.position, Quaternion.identity);
-
-                if (EndPoint != null)
-                {
-                    // Without an EndPoint assigned here, each bolt makes its own end object at the
-                    // world origin when it is enabled.
-                    go.GetComponent<Lightning>().EndPoint = EndPoint.transform;
-                }
             }
         }
     }

@@ -91,8 +91,11 @@ public class LightningTests
         var end = At(4).gameObject;
         (generator.LightningPrefab, generator.EndPoint, generator.NumToSpawn) = (prefab.GetComponent<Lightning>(), end, 3);
         Lightning[] Spawned() => UnityEngine.Object.FindObjectsOfType<Lightning>().Where(b => b.transform.position.z == -4).ToArray();
+        int EndPoints() => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == "EndPoint");
+        int made = EndPoints();
         Engine.Step(0.1f);
-        Assert.All(Spawned(), b => Assert.Equal(end.transform, b.EndPoint));
+        Assert.All(Spawned(), b => Assert.Equal((end.transform, new Vector3(0, 0, 8)), (b.EndPoint, Points(b)[^1])));
+        Assert.Equal(made, EndPoints());
         Assert.Equal((3, false), (Spawned().Length, generator.Spawn));
         Engine.Step(0.1f);
         Assert.Equal(3, Spawned().Length);
