@@ -1,5 +1,4 @@
-// A plain stand-in for the Unity engine, the host of the scripts in src/: only the engine members
-// they use, and the engine's part that they rest on. Nothing is drawn. Engine.Step plays one frame.
+// A plain stand-in for the Unity engine: only the members that src/ uses. Nothing is drawn.
 using System.Collections;
 using System.Reflection;
 
@@ -64,7 +63,7 @@ public class Object
         copy.SetActive(false);
         foreach (var c in original.components)
         {
-            var n = copy.components.FirstOrDefault(x => x.GetType() == c.GetType()) ?? copy.AddComponent(c.GetType());
+            var n = c is Transform ? copy.transform : copy.AddComponent(c.GetType());
             foreach (var f in c.GetType().GetFields()) f.SetValue(n, f.GetValue(c));
         }
         copy.transform.position = position;
