@@ -25,7 +25,7 @@ public class LightningGenerator : MonoBehaviour
             }
             for (int i = 0; i < NumToSpawn; i++)
             {
-                GameObject go = Instantiate(LightningPrefab.gameObject, transform.position, Quaternion.identity);
+                Instantiate(LightningPrefab.gameObject, transform.position, Quaternion.identity);
             }
         }
     }
